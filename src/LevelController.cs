@@ -79,6 +79,8 @@ namespace JALVAVEL
             else if (levelNumber > levels.Length)
             {
                 // Nothing is saved here, so the stored progress stays on the last level.
+                levelIndex--;
+                levelNumber--;
                 return false;
             }
             PlayerPrefs.SetInt(SceneManager.GetActiveScene().name + "_level", levelIndex);

@@ -23,7 +23,6 @@ namespace UnityEngine
             var copy = new GameObject(original.gameObject.name) { tag = original.gameObject.tag }.transform;
             copy.SetParent(parent);
             copy.localPosition = (position ?? original.position) - (parent?.position ?? default);
-            copy.rotation = rotation;
             copy.gameObject.SetActive(original.gameObject.activeSelf);
             foreach (Transform child in original)
                 Instantiate(child, copy.position + child.localPosition, child.rotation, copy);
@@ -53,7 +52,6 @@ namespace UnityEngine
         public Transform Find(string name) => children.Find(child => child.gameObject.name == name);
         public IEnumerator GetEnumerator() => children.GetEnumerator();
 
-        // Keeps the local position.
         public void SetParent(Transform newParent)
         {
             parent?.children.Remove(this);

@@ -5,7 +5,7 @@ using static JALVAVEL.Program;
 
 namespace JALVAVEL.Tests;
 
-// The engine's state is static: one class keeps the tests from running in parallel.
+// The engine is static, so one class runs these in turn.
 public class SceneTests
 {
     private static string Shown => GameObject.FindWithTag("Level")?.name;
@@ -42,7 +42,7 @@ public class SceneTests
         var controller = Play();
         Assert.True(controller.LevelComplete() && controller.LevelComplete());
         Assert.False(controller.LevelComplete());
-        Assert.Equal(3, PlayerPrefs.GetInt("Track_level_num", 0));
+        Assert.Equal((2, 3, 3), (controller.levelIndex, controller.levelNumber, PlayerPrefs.GetInt("Track_level_num", 0)));
 
         foreach (var order in new[] { "Random", "SequentialThenRandom" })
         {
